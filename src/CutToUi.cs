@@ -1,0 +1,41 @@
+/*
+ * Plays the transition effect for the current world each time the object is enabled, and after a
+ * short delay switches the game state to Playing.
+ */
+using UnityEngine;
+
+public class CutToUi : MonoBehaviour
+{
+    public GameObject[] CutToObj;
+
+    private void OnEnable()
+    {
+        CutToFunc();
+    }
+
+    void CutToFunc()
+    {
+        // World 3 uses the first prefab, and worlds 1 and 2 use their own index. Any other value
+        // spawns nothing and leaves the state unchanged.
+        switch (GameMgr.Instance.WorldIndex)
+        {
+            case 1:
+                Instantiate(CutToObj[1], transform);
+                Invoke("OfffCutToFunc", 0.7f);
+                break;
+            case 2:
+                Instantiate(CutToObj[2], transform);
+                Invoke("OfffCutToFunc", 1f);
+                break;
+            case 3:
+                Instantiate(CutToObj[0], transform);
+                Invoke("OfffCutToFunc", 1f);
+                break;
+        }
+    }
+    void OfffCutToFunc()
+    {
+        
+        GameMgr.Instance._gameStates = Tools.GameStates.Playing;
+    }
+}
