@@ -656,7 +656,7 @@ public class ExperienceUI : MonoBehaviour
         GameObject tempAim = Instantiate(lingYuanIcon, transform);
         PosLoad();
         tempAim.transform.localPosition = staPos;
-        ExperienceBezierObj tempScript = tempAim.GetComponent<ExperienceBezierObj>();
+        PropBezierObj tempScript = tempAim.GetComponent<PropBezierObj>();
         tempScript.starPos = staPos;
         tempScript.curvPos = curvePos;
         tempScript.enPos = endPos;
