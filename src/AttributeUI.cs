@@ -101,6 +101,9 @@ public class AttributeUI : MonoBehaviour
         enter.onClick.AddListener(EnterLife);
         back.onClick.AddListener(BackTo);
         distributed.onClick.AddListener(Distributed);
+        watchAbs = transform.Find("Attribute/AttributeBg/CanAttribute/Im_right/WatchAbsBtn").GetComponent<Button>();
+        watchAbs.onClick.AddListener(WatchAbs);
+        ReadTxt();
 
         canAttNumber = transform.Find("Attribute/AttributeBg/CanAttribute/Im_lift/CanAttT").GetComponent<Text>();
         powerNumber = transform.Find("Attribute/AttributeBg/Attribute/Icon_power/Im_right/NumBg/Num_Text/Text").GetComponent<Text>();
@@ -137,6 +140,7 @@ public class AttributeUI : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
+        EventSystem.ScoreChange += AddDower;
         _content= transform.Find("Mask/TalentList/Viewport/Content");
         // A null list, or a list with one entry, means no base values, so all four bases drop to
         // zero.
@@ -286,7 +290,7 @@ public class AttributeUI : MonoBehaviour
         MainHttpRequestData data = default(MainHttpRequestData);
         data.id = 0;
         data.time = Tools.GetTimeStamps();
-        data.sign = Tools.UserMd5(Tools.GetTimeStamps());
+        data.sign = Tools.UserMd5(data.time);
         data.deviceId = SystemInfo.deviceUniqueIdentifier;
         data.years = 0;
         data.jump = null;
@@ -330,13 +334,12 @@ public class AttributeUI : MonoBehaviour
         magicNumber.text = "" + magic;
         famNumber.text = "" + fam;
 
-        // A held button steps once the shared timer passes its attribute's base value, and then
-        // the timer restarts. With a base of 2 it steps about every two seconds; with a base of 0
-        // it steps on every frame.
+        // A held button steps each time the shared timer passes interval, and then the timer
+        // restarts.
         btnInt += Time.deltaTime;
         if (powerMin.onPress)
         {
-            if (btnInt> expPower)
+            if (btnInt > interval)
             {
                 PowerMin();
                 btnInt = 0.0f;
@@ -344,7 +347,7 @@ public class AttributeUI : MonoBehaviour
         }
         if (powerAdd.onPress)
         {
-            if (btnInt> expPower)
+            if (btnInt > interval)
             {
                 PowerAdd();
                 btnInt = 0.0f;
@@ -352,7 +355,7 @@ public class AttributeUI : MonoBehaviour
         }
         if (witMin.onPress)
         {
-            if (btnInt > expWisdom)
+            if (btnInt > interval)
             {
                 WitMin();
                 btnInt = 0.0f;
@@ -360,7 +363,7 @@ public class AttributeUI : MonoBehaviour
         }
         if (witAdd.onPress)
         {
-            if (btnInt > expWisdom)
+            if (btnInt > interval)
             {
                 WitAdd();
                 btnInt = 0.0f;
@@ -368,7 +371,7 @@ public class AttributeUI : MonoBehaviour
         }
         if (magicMin.onPress)
         {
-            if (btnInt > expPhysique)
+            if (btnInt > interval)
             {
                 MagicMin();
                 btnInt = 0.0f;
@@ -376,7 +379,7 @@ public class AttributeUI : MonoBehaviour
         }
         if (magicAdd.onPress)
         {
-            if (btnInt > expPhysique)
+            if (btnInt > interval)
             {
                 MagicAdd();
                 btnInt = 0.0f;
@@ -384,7 +387,7 @@ public class AttributeUI : MonoBehaviour
         }
         if (famMin.onPress)
         {
-            if (btnInt > expFamily)
+            if (btnInt > interval)
             {
                 FamMin();
                 btnInt = 0.0f;
@@ -392,7 +395,7 @@ public class AttributeUI : MonoBehaviour
         }
         if (famAdd.onPress)
         {
-            if (btnInt > expFamily)
+            if (btnInt > interval)
             {
                 FamAdd();
                 btnInt = 0.0f;
@@ -402,6 +405,7 @@ public class AttributeUI : MonoBehaviour
 
     private void OnDisable()
     {
+        EventSystem.ScoreChange -= AddDower;
         // Destroy is deferred, so removing by index clears every row; OnEnable builds the rows
         // again.
         for (int i = 0; i < _content.childCount; i++)

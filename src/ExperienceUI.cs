@@ -563,14 +563,13 @@ public class ExperienceUI : MonoBehaviour
             resetUnmber = int.Parse(_list[9]);
             _unUsedTime = System.Convert.ToDateTime(_list[10]);
             _upDateTime = System.Convert.ToDateTime(_list[11]);
-            // A spent reset is restored only once its due time has passed. The due time then moves
-            // forward by just 24 hours, so after several missed days it may still be in the past.
+            // A spent reset is restored only once its due time has passed. The next one is then
+            // due at the coming midnight.
             if(resetUnmber <= 0)
             {
                 if (System.DateTime.Now > _upDateTime)
                 {
-                    // This moves the next daily reset one day past the stored time.
-                    _upDateTime = _upDateTime.AddHours(24);
+                    _upDateTime = System.DateTime.Today.AddHours(24);
                     resetUnmber = 1;
                 }
             }
@@ -624,10 +623,8 @@ public class ExperienceUI : MonoBehaviour
     /// </summary>
     void BodyBling()
     {
-        // && binds tighter than ||. An idle long-press state (0) spawns the effect even with no
-        // energy left, and in any other state it needs the effect prefab to be inactive and the
-        // energy to be non-zero.
-        if (ButtonLongPress.Instence.isOnlyOnClick == 0 || absorb.activeInHierarchy == false && unExperience != 0)
+        // A click spawns the effect only with energy left, as BodyBlingTwo does.
+        if ((ButtonLongPress.Instence.isOnlyOnClick == 0 || absorb.activeInHierarchy == false) && unExperience != 0)
         {
             absorbClone = Instantiate(absorb, transform.Find("BodyAndAttribute/BodyImAndAni/InstantiateAni"));
             absorbClone.transform.localPosition = ChangePosition(transform.

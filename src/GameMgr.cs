@@ -138,9 +138,7 @@ public class GameMgr : MonoBehaviour
         int _alltime = _endTime - _startTime;
         AppQuitData QuitApp = new AppQuitData();
         QuitApp.time = Tools.GetTimeStamps();
-        // The sign is built from a fresh timestamp call, so it can differ from the time field if
-        // the second changes in between.
-        QuitApp.sign = Tools.UserMd5(Tools.GetTimeStamps());
+        QuitApp.sign = Tools.UserMd5(QuitApp.time);
         QuitApp.deviceId = SystemInfo.deviceUniqueIdentifier;
         // alltime is taken from Time.time, the seconds since the app started, not from the stamp
         // difference above.
@@ -165,7 +163,7 @@ public class GameMgr : MonoBehaviour
     void AppQuitHttpPost(int _alltime,int _endTime){
         AppQuitData QuitApp = new AppQuitData();
         QuitApp.time = Tools.GetTimeStamps();
-        QuitApp.sign = Tools.UserMd5(Tools.GetTimeStamps());
+        QuitApp.sign = Tools.UserMd5(QuitApp.time);
         QuitApp.deviceId = SystemInfo.deviceUniqueIdentifier;
         QuitApp.alltime = (int)Time.time;
         QuitApp.endtime = _endTime;

@@ -44,17 +44,18 @@ public class LoginUI : MonoBehaviour
         _agrBtn.onClick.AddListener(AgrBtnFunc);
         _priBtn.onClick.AddListener(PriBtnFunc);
         _webClass = transform.Find("webClass");
-
+        EventSystem.AntiAddictionKit += IsAuthentication;
     }
     private void OnEnable()
     {
         PostQQUrl();
         ADMgr.Instance.LoadExpressRewardAd();
-        EventSystem.AntiAddictionKit += IsAuthentication;
         ShowBtn();
     }
     void Start()
     {
+        LeftStartFunc();
+        RightStartFunc();
     }
 
     private void OnDisable()
@@ -90,10 +91,10 @@ public class LoginUI : MonoBehaviour
     void ShowBtn()
     {
         // The listener is attached only after the fade finishes, so taps during the fade-in do
-        // nothing. Because each enable adds another listener, later clicks run the handler more
-        // than once.
+        // nothing. The listener of an earlier visit is removed first, so a click runs it once.
         _button.GetComponent<Image>().DOFade(1, 1.5f).OnComplete(() =>
         {
+            _button.GetComponent<Button>().onClick.RemoveAllListeners();
             _button.GetComponent<Button>().onClick.AddListener(() =>
             {
                 // User type 4, or the skip flag, goes straight to the talent state. Any other user
@@ -108,6 +109,7 @@ public class LoginUI : MonoBehaviour
         });
         _strengthen.GetComponent<Image>().DOFade(1, 1.5f).OnComplete(() =>
         {
+            _strengthen.GetComponent<Button>().onClick.RemoveAllListeners();
             _strengthen.GetComponent<Button>().onClick.AddListener(() =>
             {
                 UIMgr.Instace.OpenExperPage();
@@ -115,6 +117,7 @@ public class LoginUI : MonoBehaviour
         });
         _cinstell.GetComponent<Image>().DOFade(1, 1.5f).OnComplete(() =>
         {
+            _cinstell.GetComponent<Button>().onClick.RemoveAllListeners();
             _cinstell.GetComponent<Button>().onClick.AddListener(() =>
             {
 
@@ -217,9 +220,7 @@ public class LoginUI : MonoBehaviour
         HttpDataYears httpData = new HttpDataYears();
         httpData.deviceId = SystemInfo.deviceUniqueIdentifier;
         httpData.time = Tools.GetTimeStamps();
-        // GetTimeStamps is called twice here, so if the clock ticks between the two calls, the
-        // signed timestamp can differ from the one that is sent.
-        httpData.sign = Tools.UserMd5(Tools.GetTimeStamps());
+        httpData.sign = Tools.UserMd5(httpData.time);
         HttpRequest.Instance.HttpPost("https://portal.example/app/qqurl", httpData, actionRes);
     }
 }

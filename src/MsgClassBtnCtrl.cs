@@ -51,6 +51,7 @@ public class MsgClassBtnCtrl : MonoBehaviour
 
     void Start()
     {
+        ShowIsLikeOrDisLike();
         foreach (var item in Toggles)
         {
             // The lambda captures each toggle so its name decides the vote type.
@@ -132,9 +133,8 @@ public class MsgClassBtnCtrl : MonoBehaviour
         temp.id = _id;
         temp.deviceId = SystemInfo.deviceUniqueIdentifier;
         temp.liketype = _liketype;
-        // The stamp is read twice, so sign and time can differ if a tick passes between calls.
-        temp.sign = Tools.UserMd5(Tools.GetTimeStamps());
         temp.time = Tools.GetTimeStamps();
+        temp.sign = Tools.UserMd5(temp.time);
         HttpRequest.Instance.HttpPost("https://game-service.example/app/like", temp, HttpCallback);
     }
 

@@ -164,9 +164,7 @@ public class OverGameSc : MonoBehaviour
         yield return tex;
 
         byte[] byt = tex.EncodeToPNG();
-        // The hh format is a 12-hour clock, so a morning and an evening shot in the same minute
-        // and second get the same name.
-        string fileName = DateTime.Now.ToString("yyyyMMddhhmmss") + "OtherWord.jpg";
+        string fileName = DateTime.Now.ToString("yyyyMMddHHmmss") + "OtherWord.jpg";
         string path = ScreenShotPath() + fileName;
         File.WriteAllBytes(path, byt);
 

@@ -363,9 +363,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
             localYeas = _mainHttpListData.data.years + 1;
             _mainHttpRequestData.optionId = _mainHttpListData.data.optionId;
             _mainHttpRequestData.time = Tools.GetTimeStamps();
-            // The sign comes from a second timestamp call, not from the time field, so the two may
-            // differ if a tick passes between calls.
-            _mainHttpRequestData.sign = Tools.UserMd5(Tools.GetTimeStamps());
+            _mainHttpRequestData.sign = Tools.UserMd5(_mainHttpRequestData.time);
             _mainHttpRequestData.deviceId = SystemInfo.deviceUniqueIdentifier;
             _mainHttpRequestData.isProfession = _mainHttpListData.data.isProfession;
             _mainHttpRequestData.branYears = GameMgr.Instance.BranYearsList.data;
@@ -687,7 +685,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         HttpData _httpData = new HttpData();
         _httpData.id = 1;
         _httpData.time = Tools.GetTimeStamps();
-        _httpData.sign = Tools.UserMd5(Tools.GetTimeStamps());
+        _httpData.sign = Tools.UserMd5(_httpData.time);
         HttpRequest.Instance.HttpPost("https://api.lifestory.example/app/talent", _httpData, TalentAc);
     }
 
