@@ -56,8 +56,8 @@ public class ButtonLongPress : MonoBehaviour, IPointerDownHandler, IPointerUpHan
         }
         else
         {
-            isOnlyOnClick = 1;
             onClick.Invoke();
+            isOnlyOnClick = 1;
         }
     }
 }
