@@ -67,6 +67,7 @@ namespace UnityEngine
             foreach (var r in roots.ToArray()) DestroyNow(r);
             roots.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
             keys.Clear(); resources.Clear(); DG.Tweening.Tween.all.Clear();
+            GrantedPermissions.Clear(); InstalledPackages.Clear(); GyroRate = Vector3.zero;
             loaded = false; frame = 0; QuitRequested = false;
             Time.time = Time.deltaTime = Time.realtimeSinceStartup = 0;
             Application.ClearLog();
