@@ -102,7 +102,8 @@ public sealed class Play : IDisposable
     public void ReplyWith(string body)
     {
         fake?.Close();
-        int port = Server.Start(0).Port;
+        int port;
+        using (Server probe = Server.Start(0)) port = probe.Port;
         fake = new HttpListener();
         fake.Prefixes.Add("http://127.0.0.1:" + port + "/");
         fake.Start();
