@@ -19,7 +19,6 @@ namespace DG.Tweening
         internal TweenCallback onComplete;
         internal Action<float> apply;
 
-        public void Kill(bool complete = false) => all.Remove(this);
 
         internal static void StepAll(float dt)
         {

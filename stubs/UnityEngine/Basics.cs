@@ -75,11 +75,6 @@ namespace UnityEngine
     {
         public static float Pow(float f, float p) => MathF.Pow(f, p);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-        public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
-        public static float Min(float a, float b) => Math.Min(a, b);
-        public static int Min(int a, int b) => Math.Min(a, b);
-        public static float Max(float a, float b) => Math.Max(a, b);
-        public static int Max(int a, int b) => Math.Max(a, b);
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int f) => Math.Abs(f);
     }
@@ -154,7 +149,6 @@ namespace UnityEngine
             Application.Raise(s, type);
         }
         public static void Log(object message) => Write(message, LogType.Log, "");
-        public static void LogWarning(object message) => Write(message, LogType.Warning, "[warning] ");
         public static void LogError(object message) => Write(message, LogType.Error, "[error] ");
     }
 }

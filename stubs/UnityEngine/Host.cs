@@ -272,7 +272,7 @@ namespace UnityEngine
             map[g.transform] = c.transform;
             var s = (RectTransform)g.transform;
             var t = (RectTransform)c.transform;
-            t.localPosition = s.localPosition; t.localScale = s.localScale; t.offsetMin = s.offsetMin; t.offsetMax = s.offsetMax;
+            t.localPosition = s.localPosition; t.localScale = s.localScale; t.offsetMin = s.offsetMin;
             foreach (var comp in g.comps.ToArray())
                 if (!(comp is Transform)) { var n = (Component)Activator.CreateInstance(comp.GetType(), true); c.Attach(n); map[comp] = n; }
             foreach (var ch in g.transform.children) CopyTree(ch.gameObject, map).transform.Attach(t);

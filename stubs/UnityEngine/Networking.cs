@@ -11,7 +11,6 @@ namespace UnityEngine.Networking
     public class UploadHandler : IDisposable
     {
         public byte[] data { get; protected set; }
-        public string contentType { get; set; }
         public void Dispose() { }
     }
 
@@ -33,7 +32,6 @@ namespace UnityEngine.Networking
     {
         internal volatile bool done;
         public override bool isDone => done;
-        public UnityWebRequest webRequest { get; internal set; }
     }
 
     public class UnityWebRequest : IDisposable
@@ -43,21 +41,19 @@ namespace UnityEngine.Networking
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
 
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
-        public UnityWebRequest(string url) : this(url, "GET") { }
         public string url { get; set; }
         public string method { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
-        public long responseCode { get; private set; }
         public bool isDone => result != Result.InProgress;
 
         public void SetRequestHeader(string name, string value) => headers[name] = value;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            var op = new UnityWebRequestAsyncOperation { webRequest = this };
+            var op = new UnityWebRequestAsyncOperation();
             Host.RequestStarted();
             Task.Run(async () =>
             {
@@ -67,7 +63,7 @@ namespace UnityEngine.Networking
                     if (uploadHandler?.data != null)
                     {
                         msg.Content = new ByteArrayContent(uploadHandler.data);
-                        string type = headers.TryGetValue("Content-Type", out var ct) ? ct : uploadHandler.contentType ?? "application/octet-stream";
+                        string type = headers.TryGetValue("Content-Type", out var ct) ? ct : "application/octet-stream";
                         msg.Content.Headers.ContentType = MediaTypeHeaderValue.Parse(type);
                     }
                     foreach (var h in headers)
@@ -75,9 +71,8 @@ namespace UnityEngine.Networking
                     using var res = await client.SendAsync(msg);
                     var body = await res.Content.ReadAsByteArrayAsync();
                     if (downloadHandler != null) downloadHandler.data = body;
-                    responseCode = (long)res.StatusCode;
                     if (res.IsSuccessStatusCode) result = Result.Success;
-                    else { error = "HTTP/1.1 " + responseCode + " " + res.ReasonPhrase; result = Result.ProtocolError; }
+                    else { error = "HTTP/1.1 " + (int)res.StatusCode + " " + res.ReasonPhrase; result = Result.ProtocolError; }
                 }
                 catch (Exception e) { error = e.Message; result = Result.ConnectionError; }
                 finally { Host.RequestEnded(); op.done = true; }

@@ -71,12 +71,6 @@ namespace UnityEngine
             foreach (var c in comps) if (c is T t) return t;
             return default;
         }
-        public T[] GetComponents<T>()
-        {
-            var l = new List<T>();
-            foreach (var c in comps) if (c is T t) l.Add(t);
-            return l.ToArray();
-        }
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
@@ -95,7 +89,6 @@ namespace UnityEngine
         public Transform transform => go?.transform;
         public override string name { get => go?.name ?? ""; set { if (go != null) go.name = value; } }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public T[] GetComponents<T>() => go.GetComponents<T>();
     }
 
     public class Behaviour : Component
@@ -132,7 +125,6 @@ namespace UnityEngine
         }
         public void StopCoroutine(IEnumerator routine) => Host.coroutines.ForEach(c => { if (c.owner == this && c.routine == routine) c.done = true; });
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.done = true; }
-        public void StopAllCoroutines() => Host.StopRoutines(this);
         public void Invoke(string methodName, float time) => Host.invokes.Add(new Host.Pending { owner = this, method = methodName, due = Time.time + time });
         public static void print(object message) => Debug.Log(message);
     }

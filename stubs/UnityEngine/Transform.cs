@@ -60,6 +60,5 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
     }
 }

@@ -50,7 +50,6 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         float min, max = 1, v;
-        public float minValue { get => min; set { min = value; this.value = v; } }
         public float maxValue { get => max; set { max = value; this.value = v; } }
         public float value { get => v; set => v = Mathf.Clamp(value, min, max); }
     }
@@ -82,7 +81,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void RemoveAllListeners() => calls.Clear();
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }
     }
@@ -91,7 +89,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
     }
