@@ -192,7 +192,6 @@ namespace Player
         static GameObject PropertyPage(Transform canvas)
         {
             AttributeUI page = Add<AttributeUI>(canvas, "PropertyPage");
-            page.TalentPre = TalentPrefab("TalentPreSmall");
             page.TalentPreAll = TalentPrefab("TalentPreAll");
             Transform t = page.transform;
             Btn(t, "IntoLife/IntoLifeBtn", "投入人生");
