@@ -115,7 +115,7 @@ namespace Player
             else act(go);
         }
 
-        public static string PathOf(Transform t)
+        static string PathOf(Transform t)
         {
             if (t.parent == null) return t.name;
             var siblings = Enumerable.Range(0, t.parent.childCount).Select(t.parent.GetChild).Where(c => c.name == t.name).ToList();
@@ -124,7 +124,7 @@ namespace Player
         }
 
         /// <summary>Prints each active Text, Slider and Toggle under path (the whole scene when empty).</summary>
-        public static void Show(string path)
+        static void Show(string path)
         {
             GameObject top = path == "" ? null : Find(path);
             if (path != "" && top == null)

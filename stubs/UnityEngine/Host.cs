@@ -47,15 +47,6 @@ namespace UnityEngine
             go.transform.Attach(null);
         }
 
-        public static GameObject Find(string path)
-        {
-            int i = path.IndexOf('/');
-            string head = i < 0 ? path : path.Substring(0, i);
-            var root = roots.FirstOrDefault(r => r.name == head);
-            if (root == null || i < 0) return root;
-            return root.transform.Find(path.Substring(i + 1))?.gameObject;
-        }
-
         public static void LoadScene()
         {
             loaded = true;
