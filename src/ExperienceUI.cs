@@ -399,6 +399,8 @@ public class ExperienceUI : MonoBehaviour
             attribute = attribute + powerAtt + wisdomAtt + physiqueAtt + familyAtt;
             powerAtt = 0; wisdomAtt = 0; physiqueAtt = 0; familyAtt = 0;
             _unUsedTime = System.DateTime.Now;
+            // The next reset becomes due at the coming midnight, as in the restore.
+            _upDateTime = System.DateTime.Today.AddHours(24);
         }
         else
         {

@@ -28,14 +28,15 @@ public class GyroscopeX : MonoBehaviour
         {
             angGy = gy.rotationRateUnbiased;
             // While the cloud stays within 80 units of its start it follows the y rotation rate;
-            // outside that band the motion is reversed, which pushes it back.
+            // outside that band it moves back toward its start, whatever the sign of the rate.
             if (gyObj.transform.localPosition.x > (initPos.x - 80) && gyObj.transform.localPosition.x < (initPos.x + 80))
             { 
                 gyObj.transform.localPosition += new Vector3(angGy.y*0.8f, 0, 0);
             }
             else
             {      
-                gyObj.transform.localPosition += new Vector3(-angGy.y*0.8f, 0, 0);     
+                float back = gyObj.transform.localPosition.x > initPos.x ? -1 : 1;
+                gyObj.transform.localPosition += new Vector3(back*Mathf.Abs(angGy.y)*0.8f, 0, 0);
             }
         }
     }

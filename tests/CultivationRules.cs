@@ -109,6 +109,15 @@ public class CultivationRules
             p.Frame();
             Assert.Equal("重置次数：0/1", p.Text(Play.Exper + "/ProgressBarAndText/ResetText/Image/Text"));
         }
+        // A reset left unused since an earlier day, once spent, is not back before the coming midnight.
+        using (Play p = Open(1, 10, 0, 108, 1, DateTime.Today.AddDays(-3)))
+        {
+            p.Click(Under + "ResetExperience");
+            p.Click(Play.Exper + "/Title/ReturnUpBtn");
+            p.Click(Play.Start + "/Strengthen");
+            p.Frame();
+            Assert.Equal("重置次数：0/1", p.Text(Play.Exper + "/ProgressBarAndText/ResetText/Image/Text"));
+        }
     }
 
     [Fact]

@@ -55,7 +55,7 @@ public class LifeJobs
         using (Play p = new Play())
         {
             Bases("2", "1");
-            p.ToPropertyPage();
+            p.ToPropertyPage(4, 1, 6);
             Assert.Equal(new[] { 2, 0, 0, 1 }, Icons.Select(i => Num(p, i)));
             p.Click(Btn("Icon_power", true));
             Assert.Equal(3, Num(p, "Icon_power"));
@@ -67,7 +67,7 @@ public class LifeJobs
             Assert.Equal(3, Num(p, "Icon_power"));
             p.Click(Play.Property + "/IntoLife/IntoLifeBtn");
             p.Frame();
-            Assert.Contains("id=0 pid=0 mainId=0 years=0 opt=0 jump=null -> id=2001000 ", p.Requests("/app/main").Single());
+            Assert.Contains("id=0 pid=0 mainId=0 years=0 opt=0 jump=null tanlen=[5,2,7] -> id=2001000 ", p.Requests("/app/main").Single());
             Assert.Equal(2, p.Game.WorldIndex);
             Assert.True(p.Game.CutToPage.activeSelf);
             Assert.False(p.Active(Play.UI + "/Loading"));
@@ -236,9 +236,9 @@ public class LifeJobs
             string[] r = p.Requests("/app/main");
             Assert.Contains("id=3001000 pid=0 mainId=0 years=1 opt=0 jump=null ", r[1]);
             Assert.Contains("id=3000010 pid=3000010 mainId=3001000 years=2 opt=0 jump=null ", r[2]);
-            Assert.Contains("id=3000030 pid=3000030 mainId=3001000 years=4 opt=32 jump=null -> id=3000045 years=4 type=0 ismain=0", r[4]);
-            Assert.Contains("id=3000045 pid=3001000 mainId=3001000 years=4 opt=0 jump=branch -> id=3000045 years=4 type=3", r[5]);
-            Assert.Contains("id=3000045 pid=3001000 mainId=3001000 years=5 opt=0 jump=null -> id=3000050 years=5 type=0 ismain=1", r[6]);
+            Assert.Contains("id=3000030 pid=3000030 mainId=3001000 years=4 opt=32 jump=null tanlen=[1,2,3] -> id=3000045 years=4 type=0 ismain=0", r[4]);
+            Assert.Contains("id=3000045 pid=3001000 mainId=3001000 years=4 opt=0 jump=branch tanlen=[1,2,3] -> id=3000045 years=4 type=3", r[5]);
+            Assert.Contains("id=3000045 pid=3001000 mainId=3001000 years=5 opt=0 jump=null tanlen=[1,2,3] -> id=3000050 years=5 type=0 ismain=1", r[6]);
             Assert.Equal("否，独自留下", p.Text(Play.Row(Play.Cards, "MsgClass_Btn(Clone)", 0) + "/Clicked_Text/Text"));
             Assert.Equal("4岁：", p.Text(Card(3) + "/Text/Title"));
             Assert.Equal(" ", p.Text(Card(4) + "/Text/Title"));

@@ -300,6 +300,8 @@ public class StartJobs
             Host.GyroRate = new Vector3(0, 10, 0);
             p.Frames(0.15f);
             Assert.Equal(24, cloud.localPosition.x - x0, 3);
+            // On the band's edge and outside it, the tilt reverses: the cloud still comes back.
+            Assert.True(p.Until(() => cloud.localPosition.x - x0 >= 80, 5));
             Host.GyroRate = new Vector3(0, -10, 0);
             for (int i = 0; i < 40; i++)
             {

@@ -237,7 +237,7 @@ namespace GameServer
             e["content"] = content; e["tag"] = tag; e["author"] = author;
             e["like"] = likes.Count; e["dislike"] = dislikes.Count; e["islike"] = likes; e["isdislike"] = dislikes;
             e["yes"] = yes; e["no"] = no;
-            summary = "id=" + Int(req, "id") + " pid=" + Int(req, "pid") + " mainId=" + Int(req, "mainId") + " years=" + Int(req, "years") + " opt=" + opt + " jump=" + (Str(req, "jump") ?? "null")
+            summary = "id=" + Int(req, "id") + " pid=" + Int(req, "pid") + " mainId=" + Int(req, "mainId") + " years=" + Int(req, "years") + " opt=" + opt + " jump=" + (Str(req, "jump") ?? "null") + " tanlen=" + (Str(req, "tanlen") ?? "null")
                 + " -> id=" + id + " years=" + y + " type=" + type + " ismain=" + ismain + (yes != null ? " choice" : "") + (author != "" ? " " + author : "");
             return Ok(e);
         }

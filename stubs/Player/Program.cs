@@ -123,7 +123,7 @@ namespace Player
             return PathOf(t.parent) + "/" + t.name + (n > 0 ? "#" + n : "");
         }
 
-        /// <summary>Prints each active Text, Slider and Toggle under path (the whole scene when empty).</summary>
+        /// <summary>Prints the object at path (its place, scale, sprite and colour), then each active Text, Slider and Toggle under it (the whole scene when empty).</summary>
         static void Show(string path)
         {
             GameObject top = path == "" ? null : Find(path);
@@ -132,8 +132,16 @@ namespace Player
                 Console.WriteLine("no object at " + path);
                 return;
             }
+            if (top != null)
+            {
+                Image image = top.GetComponent<Image>();
+                Console.WriteLine(PathOf(top.transform) + ": position " + Vec(top.transform.localPosition) + " scale " + Vec(top.transform.localScale)
+                    + (image == null ? "" : " sprite " + (image.sprite == null ? "none" : image.sprite.name) + " colour " + image.color));
+            }
             foreach (GameObject root in top == null ? Host.Roots.ToArray() : new[] { top }) Show(root.transform);
         }
+
+        static string Vec(Vector3 v) => FormattableString.Invariant($"({v.x:0.###}, {v.y:0.###}, {v.z:0.###})");
 
         static void Show(Transform t)
         {

@@ -74,6 +74,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Pow(float f, float p) => MathF.Pow(f, p);
+        public static float Abs(float f) => MathF.Abs(f);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
     }
 
