@@ -98,9 +98,9 @@ public class ExperienceMgr : MonoBehaviour
     //向配置文件中写入数据
     public void SetExp(string value)
     {
-        // A list of one entry is what an empty file splits into, so both null and an empty file
-        // mean no saved character yet.
-        if (ExperienceMgr.Instance.Properties == null || ExperienceMgr.Instance.Properties.Count == 1) {
+        // A list of one entry is what an empty file splits into, and ClearConfig leaves an empty
+        // list, so null, an empty file and a cleared profile all mean no saved character yet.
+        if (ExperienceMgr.Instance.Properties == null || ExperienceMgr.Instance.Properties.Count <= 1) {
             temp = value; //将主角使用的形象id连接到temp上
             var list = new List<string> {
                 "0",                            //人物总寿命增加初始寿命（Properties[0]）

@@ -51,6 +51,9 @@ public class CultivationRules
             mgr.ClearConfig();
             Assert.False(File.Exists(Path.Combine(Play.Data, "Config.txt")));
             Assert.Empty(mgr.Properties);
+            mgr.SetExp("50");
+            Assert.Equal("50", mgr.Properties[5]);
+            Assert.Equal(12, mgr.Properties.Count);
         }
     }
 
