@@ -202,9 +202,8 @@ public class AttributeUI : MonoBehaviour
     }
     void Init()
     {
-        // Callback for the main request. When the first flag is false, an empty body or a code
-        // other than "1" shows a retry message and closes the loading page after a delay. When the
-        // flag is true, the body is only logged.
+        // Callback for the main request. A network error, an empty body or a code other than "1"
+        // shows a retry message and closes the loading page after a delay.
         actionRes = new Action<bool, string>((isError, str) =>      //新初始化方法
         {
             if (!isError)
@@ -245,6 +244,8 @@ public class AttributeUI : MonoBehaviour
             else
             {
                 Debug.Log("请求异常:" + str);
+                UIMgr.Instace.ShowQuitText("请求异常，请重试", Color.red, 46, 800, 1f);
+                StartCoroutine(CloseWindow());
             }
         });
     }
@@ -305,10 +306,11 @@ public class AttributeUI : MonoBehaviour
         data.agi = 0;
         data.charm = 0;
         data.branYears = GameMgr.Instance.BranYearsList.data;
+        // The static TalentListId._talentListId is refilled with this life's talent ids, and that
+        // same list object is sent as tanlen.
+        TalentListId._talentListId.Clear();
         if (GameMgr.Instance.AllList == 1)
         {
-            // The ids are appended to the static TalentListId._talentListId, and that same list
-            // object is sent as tanlen.
             for (int i = 0; i < (TalentHttpData.data.Count); i++)
             {
                 TalentListId._talentListId.Add(TalentHttpData.data[i].id);
