@@ -68,6 +68,10 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
     /// </summary>
     bool _isTouch = false;
     /// <summary>
+    /// Set when a request fails or its reply can't be used; the next tap sends that request again.
+    /// </summary>
+    bool _isResend = false;
+    /// <summary>
     /// Age the next reply is expected to show. A reply whose years match it gets an "age:" heading;
     /// otherwise the heading is blank or taken from the request.
     /// </summary>
@@ -391,14 +395,15 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
 
     private void HttpInit()
     {
-        // An empty body re-enables taps and returns early. On a parse failure, the exception is
-        // logged and _isTouch stays false, so taps stay locked until the screen is reset.
+        // An empty body, a network error or a reply that fails to parse or render re-enables taps,
+        // and the next tap sends the same request again.
         actionRes = (isError, res) =>
         {
             Debug.Log(res);
             if (res == "")
             {
                 Debug.Log(res + "----------");
+                _isResend = true;
                 _isTouch = true;
                 return;
             }
@@ -422,13 +427,16 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
                 catch (Exception e)
                 {
                     Debug.Log(e);
-
+                    _isResend = true;
+                    _isTouch = true;
                 }
             }
 
             else
             {
                 Debug.Log("请求异常");
+                _isResend = true;
+                _isTouch = true;
             }
         };
     }
@@ -672,9 +680,8 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
 
         Destroy(this.gameObject);
         PostTalentList();
-        // Started on an object that has been marked for destruction, so the coroutine stops once
-        // the object is gone.
-        StartCoroutine(DestroyBannerAD());
+        // Run on ADMgr, which outlives this page, so the banner is still destroyed and reloaded.
+        ADMgr.Instance.StartCoroutine(DestroyBannerAD());
         GameMgr.Instance.comingIndex++;
         GameMgr.Instance.AllList = 0;
         GameMgr.Instance._gameStates = Tools.GameStates.Start;
@@ -748,8 +755,17 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         // tap; this guards against double requests.
         if (_isTouch && _CdFlag)
         {
-            GetJsonData(isBegin);
-            isBegin = false;
+            if (_isResend)
+            {
+                _isResend = false;
+                _isTouch = false;
+                HttpRequest.Instance.HttpPost("https://api.lifestory.example/app/main", _mainHttpRequestData, actionRes);
+            }
+            else
+            {
+                GetJsonData(isBegin);
+                isBegin = false;
+            }
             _CdFlag = false;
             _CdValue = 0;
         }
