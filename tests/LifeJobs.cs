@@ -138,9 +138,10 @@ public class LifeJobs
         using (Play p = new Play())
         {
             p.ToPropertyPage();
-            foreach (string body in new[] { Fail, "" })
+            foreach (string body in new[] { Fail, "", null })
             {
-                p.ReplyWith(body);
+                if (body != null) p.ReplyWith(body);
+                else using (GameServer.Server gone = GameServer.Server.Start(0)) HttpRequest.Instance.serverUrl = gone.Url;
                 p.Click(Play.Property + "/IntoLife/IntoLifeBtn");
                 p.Frame();
                 Assert.Equal("请求异常，请重试", p.Text(Play.UI + "/QuitText"));
@@ -152,6 +153,10 @@ public class LifeJobs
                 Assert.Equal(Tools.GameStates.Property, p.State);
                 Assert.False(p.Game.CutToPage.activeSelf);
             }
+            HttpRequest.Instance.serverUrl = p.Server.Url;
+            p.Click(Play.Property + "/IntoLife/IntoLifeBtn");
+            p.Frame();
+            Assert.Contains(" tanlen=[1,2,3] -> ", p.Requests("/app/main").Single());
         }
     }
 
@@ -250,7 +255,7 @@ public class LifeJobs
     }
 
     [Fact]
-    public void EmptyReplyLeavesTapsOpen()
+    public void AnEmptyReplyOrANetworkErrorIsAskedForAgainOnTheNextTap()
     {
         using (Play p = new Play())
         {
@@ -259,10 +264,13 @@ public class LifeJobs
             Step(p);
             p.ReplyWith("");
             Step(p);
+            using (GameServer.Server gone = GameServer.Server.Start(0)) HttpRequest.Instance.serverUrl = gone.Url;
+            Step(p);
             Assert.Equal(2, p.CardCount);
             HttpRequest.Instance.serverUrl = p.Server.Url;
             Step(p);
             Assert.Equal(3, p.CardCount);
+            Assert.Contains(" years=2 ", p.Requests("/app/main")[2]);
         }
     }
 
