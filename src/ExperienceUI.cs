@@ -256,6 +256,11 @@ public class ExperienceUI : MonoBehaviour
     void OnDisable()
     {
         EventSystem.ScoreChange -= WatchAdv;
+        // The bubbles go back to their layout places and their tweens end; OnEnable starts new ones.
+        powerTween.Rewind(); powerTween.Kill();
+        wisdomTween.Rewind(); wisdomTween.Kill();
+        physiqueTween.Rewind(); physiqueTween.Kill();
+        familyTween.Rewind(); familyTween.Kill();
         // Saving on disable, quit and pause means the state is written whenever the screen or the
         // app goes away, not only after a level-up.
         DepositNumber();
@@ -698,7 +703,7 @@ public class ExperienceUI : MonoBehaviour
     void MovePoPo()
     {
         // Each bubble swings back and forth between its layout position and a fixed target
-        // forever. A new tween starts on every enable, and the old ones are never killed.
+        // until OnDisable ends the tween.
         powerTween = powerObj.transform.DOLocalMove(new Vector3(-260, 140, 0), 1.4f).SetLoops(-1, LoopType.Yoyo);
         wisdomTween = wisdomObj.transform.DOLocalMove(new Vector3(-125f, 340, 0), 1.6f).SetLoops(-1, LoopType.Yoyo);
         physiqueTween = physiqueObj.transform.DOLocalMove(new Vector3(125f, 300, 0), 1.2f).SetLoops(-1, LoopType.Yoyo);

@@ -140,9 +140,7 @@ public class GameMgr : MonoBehaviour
         QuitApp.time = Tools.GetTimeStamps();
         QuitApp.sign = Tools.UserMd5(QuitApp.time);
         QuitApp.deviceId = SystemInfo.deviceUniqueIdentifier;
-        // alltime is taken from Time.time, the seconds since the app started, not from the stamp
-        // difference above.
-        QuitApp.alltime = (int)Time.time;
+        QuitApp.alltime = _alltime;
         QuitApp.endtime = _endTime;
 
         HttpRequest.Instance.HttpPost("https://visits.example/app/uservisitors", QuitApp, null);
@@ -165,7 +163,7 @@ public class GameMgr : MonoBehaviour
         QuitApp.time = Tools.GetTimeStamps();
         QuitApp.sign = Tools.UserMd5(QuitApp.time);
         QuitApp.deviceId = SystemInfo.deviceUniqueIdentifier;
-        QuitApp.alltime = (int)Time.time;
+        QuitApp.alltime = _alltime;
         QuitApp.endtime = _endTime;
 
         HttpRequest.Instance.HttpPost("https://visits.example/app/uservisitors", QuitApp, null);

@@ -75,9 +75,12 @@ public class LoadingUI : MonoBehaviour
         else
         {
             slider.value = 1;
-            // Once the bar is full, this runs every frame, so several GoToNextPage calls get
-            // queued within the one-second delay.
-            Invoke("GoToNextPage", 1);
+            // Once the bar is full, this runs every frame, so GoToNextPage is queued only while
+            // none is pending.
+            if (!IsInvoking("GoToNextPage"))
+            {
+                Invoke("GoToNextPage", 1);
+            }
         }
     }
 

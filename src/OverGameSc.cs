@@ -139,14 +139,14 @@ public class OverGameSc : MonoBehaviour
             case RuntimePlatform.WindowsPlayer:
                 break;
             case RuntimePlatform.Android:
-                // Only Android gets a directory; on other platforms the empty path is passed to
-                // Directory.Exists and CreateDirectory.
+                // Only Android gets a directory; on other platforms the file goes to the working
+                // directory.
                 SSPath = "/storage/emulated/0/Camera/screenshot/";     //安卓的储存路径
                 break;
             case RuntimePlatform.IPhonePlayer:  
                 break;
         }
-        if (!Directory.Exists(SSPath))
+        if (SSPath != "" && !Directory.Exists(SSPath))
         {
             Directory.CreateDirectory(SSPath);
         }
@@ -164,7 +164,8 @@ public class OverGameSc : MonoBehaviour
         yield return tex;
 
         byte[] byt = tex.EncodeToPNG();
-        string fileName = DateTime.Now.ToString("yyyyMMddHHmmss") + "OtherWord.jpg";
+        Destroy(tex);
+        string fileName = DateTime.Now.ToString("yyyyMMddHHmmss") + "OtherWord.png";
         string path = ScreenShotPath() + fileName;
         File.WriteAllBytes(path, byt);
 

@@ -65,6 +65,8 @@ namespace DG.Tweening
             t.onComplete = action;
             return t;
         }
+        public static void Rewind(this Tween t) { t.elapsed = 0; t.apply(0); Tween.all.Remove(t); }
+        public static void Kill(this Tween t) => Tween.all.Remove(t);
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
