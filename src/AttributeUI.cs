@@ -210,7 +210,7 @@ public class AttributeUI : MonoBehaviour
             {
                 if (str == "")
                 {
-                    UIMgr.Instace.ShowQuitText("请求异常，请重试", Color.red, 46, 800, 1f);
+                    UIMgr.Instance.ShowQuitText("请求异常，请重试", Color.red, 46, 800, 1f);
                     StartCoroutine(CloseWindow());
                 }
                 else
@@ -232,11 +232,11 @@ public class AttributeUI : MonoBehaviour
                         {
                             Destroy(_content.GetChild(i).gameObject);
                         }
-                        UIMgr.Instace.CloseLoadingPage();
+                        UIMgr.Instance.CloseLoadingPage();
                     }
                     else
                     {
-                        UIMgr.Instace.ShowQuitText("请求异常，请重试", Color.red, 32, 500, 1f);
+                        UIMgr.Instance.ShowQuitText("请求异常，请重试", Color.red, 32, 500, 1f);
                         StartCoroutine(CloseWindow());
                     }
                 }
@@ -244,7 +244,7 @@ public class AttributeUI : MonoBehaviour
             else
             {
                 Debug.Log("请求异常:" + str);
-                UIMgr.Instace.ShowQuitText("请求异常，请重试", Color.red, 46, 800, 1f);
+                UIMgr.Instance.ShowQuitText("请求异常，请重试", Color.red, 46, 800, 1f);
                 StartCoroutine(CloseWindow());
             }
         });
@@ -325,7 +325,7 @@ public class AttributeUI : MonoBehaviour
         data.tanlen = TalentListId._talentListId;
         HttpRequest.Instance.HttpPost("https://api.example/app/main", data, actionRes);
         // The loading page opened here is closed by the callback's success path or by CloseWindow.
-        UIMgr.Instace.OpenLoadingPage();
+        UIMgr.Instance.OpenLoadingPage();
     }
 
     private void Update()
@@ -577,8 +577,8 @@ public class AttributeUI : MonoBehaviour
         // Closes the loading page two seconds after the error message appears, then hides the
         // message one second later.
         yield return new WaitForSeconds(2);
-        UIMgr.Instace.CloseLoadingPage();
+        UIMgr.Instance.CloseLoadingPage();
         yield return new WaitForSeconds(1);
-        UIMgr.Instace.CloseQuitText();
+        UIMgr.Instance.CloseQuitText();
     }
 }

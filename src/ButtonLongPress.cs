@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 public class ButtonLongPress : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
     //最后按下的按钮
-    public static ButtonLongPress Instence;
+    public static ButtonLongPress Instance;
     public float durationThreshold = 0.5f;
     public UnityEvent onClick = new UnityEvent();
     public UnityEvent onLongPress = new UnityEvent();
@@ -23,7 +23,7 @@ public class ButtonLongPress : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 
     private void Awake()
     {
-        Instence = this;
+        Instance = this;
     }
 
     private void Update()
@@ -38,7 +38,7 @@ public class ButtonLongPress : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        Instence = this;
+        Instance = this;
         timePressStarted = Time.time;
         isPointerDown = true;
         onUp = false;

@@ -8,7 +8,7 @@ public class DebugUI : MonoBehaviour
 {
     private void Awake()
     {
-        transform.Find("Button").GetComponent<Button>().onClick.AddListener(UIMgr.Instace.ClearLog);
-        transform.Find("Button (1)").GetComponent<Button>().onClick.AddListener(UIMgr.Instace.CloseDebugWindow);
+        transform.Find("Button").GetComponent<Button>().onClick.AddListener(UIMgr.Instance.ClearLog);
+        transform.Find("Button (1)").GetComponent<Button>().onClick.AddListener(UIMgr.Instance.CloseDebugWindow);
     }
 }

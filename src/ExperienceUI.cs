@@ -246,9 +246,9 @@ public class ExperienceUI : MonoBehaviour
         TextRender();
         SliderRender();
         //操作后销毁吸引特效
-        if (ButtonLongPress.Instence.isOnlyOnClick == 1)
+        if (ButtonLongPress.Instance.isOnlyOnClick == 1)
         { Destroy(absorbClone, 3.0f); }
-        if (ButtonLongPress.Instence.isOnlyOnClick == 2)       
+        if (ButtonLongPress.Instance.isOnlyOnClick == 2)       
         { Destroy(absorbClone); }
         if(upgradeBtn.onUp)
         { Destroy(absorbCloneTwo, 3.0f); }
@@ -337,7 +337,7 @@ public class ExperienceUI : MonoBehaviour
     /// </summary>
     private void ReturnUp()
     {
-        UIMgr.Instace.CloseExperPage();
+        UIMgr.Instance.CloseExperPage();
     }
     /// <summary>
     /// 武力属性
@@ -631,7 +631,7 @@ public class ExperienceUI : MonoBehaviour
     void BodyBling()
     {
         // A click spawns the effect only with energy left, as BodyBlingTwo does.
-        if ((ButtonLongPress.Instence.isOnlyOnClick == 0 || absorb.activeInHierarchy == false) && unExperience != 0)
+        if ((ButtonLongPress.Instance.isOnlyOnClick == 0 || absorb.activeInHierarchy == false) && unExperience != 0)
         {
             absorbClone = Instantiate(absorb, transform.Find("BodyAndAttribute/BodyImAndAni/InstantiateAni"));
             absorbClone.transform.localPosition = ChangePosition(transform.

@@ -55,7 +55,7 @@ public class GameMgr : MonoBehaviour
             {
                 CountDown = Time.time;
                 IsTiming = true;
-                UIMgr.Instace.ShowQuitText("再次点击退出", Color.white, 24, 100, 1);
+                UIMgr.Instance.ShowQuitText("再次点击退出", Color.white, 24, 100, 1);
             }
             else
             {
@@ -70,7 +70,7 @@ public class GameMgr : MonoBehaviour
             {
                 CountDown = 0;
                 IsTiming = false;
-                UIMgr.Instace.CloseQuitText();
+                UIMgr.Instance.CloseQuitText();
             }
         }
     }    // Update is called once per frame

@@ -79,9 +79,9 @@ public class LoginUI : MonoBehaviour
 
     private IEnumerator ShowTipsQueit(string msg, Color color, int fontSize, float Ypos)
     {
-        UIMgr.Instace.ShowQuitText(msg, color, fontSize, Ypos, 1f);
+        UIMgr.Instance.ShowQuitText(msg, color, fontSize, Ypos, 1f);
         yield return new WaitForSeconds(3f);
-        UIMgr.Instace.CloseQuitText();
+        UIMgr.Instance.CloseQuitText();
         yield return new WaitForSeconds(0.5f);
         Application.Quit();
     }
@@ -112,7 +112,7 @@ public class LoginUI : MonoBehaviour
             _strengthen.GetComponent<Button>().onClick.RemoveAllListeners();
             _strengthen.GetComponent<Button>().onClick.AddListener(() =>
             {
-                UIMgr.Instace.OpenExperPage();
+                UIMgr.Instance.OpenExperPage();
             });
         });
         _cinstell.GetComponent<Image>().DOFade(1, 1.5f).OnComplete(() =>
@@ -133,9 +133,9 @@ public class LoginUI : MonoBehaviour
     /// </summary>
     private IEnumerator ShowTips(string str, Color color)
     {
-        UIMgr.Instace.ShowQuitText(str, color, 28, 600, 0.6f);
+        UIMgr.Instance.ShowQuitText(str, color, 28, 600, 0.6f);
         yield return new WaitForSeconds(2f);
-        UIMgr.Instace.CloseQuitText();
+        UIMgr.Instance.CloseQuitText();
 
 
     }

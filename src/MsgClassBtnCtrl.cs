@@ -188,9 +188,9 @@ public class MsgClassBtnCtrl : MonoBehaviour
     }
     private IEnumerator ShowMsg(string str)
     {
-        UIMgr.Instace.ShowQuitText(str, Color.white, 24, 150f, 1f);
+        UIMgr.Instance.ShowQuitText(str, Color.white, 24, 150f, 1f);
         yield return new WaitForSeconds(1.5f);
-        UIMgr.Instace.CloseQuitText();
+        UIMgr.Instance.CloseQuitText();
     }
 
 

@@ -139,7 +139,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
 
         // A fresh modal is created on every enable and destroyed on disable. The end-of-game
         // summary writes into this instance.
-        _Modal = UIMgr.Instace.CreateMoeal();
+        _Modal = UIMgr.Instance.CreateModal();
     }
 
     void OnDisable()

@@ -57,7 +57,7 @@ public class TalentData : MonoBehaviour
         {
             switch (_isOn){
                 case false:        //如果当前状态为关闭，弹出提示框
-                    UIMgr.Instace.OpenTalentTips();
+                    UIMgr.Instance.OpenTalentTips();
                     break;
                 case true:         //如果当前状态为开启，进行修正操作
                     _isOn = false;  //修改当前状态

@@ -45,7 +45,7 @@ public class TalentUI : MonoBehaviour
         }
         else
         {
-            UIMgr.Instace.OpenTalentTips();
+            UIMgr.Instance.OpenTalentTips();
         }
     }
 

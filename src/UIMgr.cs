@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class UIMgr : MonoBehaviour
 {
     private static UIMgr Inst;
-    public static UIMgr Instace
+    public static UIMgr Instance
     {
         get
         {
@@ -87,7 +87,7 @@ public class UIMgr : MonoBehaviour
     }
 
     //创建结算弹窗
-    public ModlUI CreateMoeal()
+    public ModlUI CreateModal()
     {
         return Instantiate(ModalPrefab, transform).GetComponent<ModlUI>();
     }
