@@ -192,7 +192,7 @@ public class AttributeUI : MonoBehaviour
             RenderAllList();
         }else
         {
-            RanderList();
+            RenderList();
         }
     }
     void IncComing()
@@ -258,7 +258,7 @@ public class AttributeUI : MonoBehaviour
         int i= id / 1000000;
         GameMgr.Instance.WorldIndex = i;
     }
-    void RanderList()
+    void RenderList()
     {
         for (int i = 0; i < MsgInfo._talentData.Count; i++)
         {
@@ -267,7 +267,7 @@ public class AttributeUI : MonoBehaviour
             _temp= Instantiate(TalentPreAll, _content);
             _talentData =_temp.AddComponent<TalentData>();
             _talentData._rarity = MsgInfo._talentData[i]._rarity;
-            _talentData._lable= MsgInfo._talentData[i]._lable;
+            _talentData._label= MsgInfo._talentData[i]._label;
         }
 
     }
@@ -278,7 +278,7 @@ public class AttributeUI : MonoBehaviour
             _temp = Instantiate(TalentPreAll, _content);
             _talentData = _temp.AddComponent<TalentData>();
             _talentData._rarity = TalentHttpData.data[i].weight;
-            _talentData._lable = TalentHttpData.data[i].name+"("+TalentHttpData.data[i].content+")";
+            _talentData._label = TalentHttpData.data[i].name+"("+TalentHttpData.data[i].content+")";
             _talentData._isClick = false;
         }
     }

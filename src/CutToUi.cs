@@ -26,19 +26,19 @@ public class CutToUi : MonoBehaviour
         {
             case 1:
                 Instantiate(CutToObj[1], transform);
-                Invoke("OfffCutToFunc", 0.7f);
+                Invoke("OffCutToFunc", 0.7f);
                 break;
             case 2:
                 Instantiate(CutToObj[2], transform);
-                Invoke("OfffCutToFunc", 1f);
+                Invoke("OffCutToFunc", 1f);
                 break;
             case 3:
                 Instantiate(CutToObj[0], transform);
-                Invoke("OfffCutToFunc", 1f);
+                Invoke("OffCutToFunc", 1f);
                 break;
         }
     }
-    void OfffCutToFunc()
+    void OffCutToFunc()
     {
         
         GameMgr.Instance._gameStates = Tools.GameStates.Playing;

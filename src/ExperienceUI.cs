@@ -147,11 +147,11 @@ public class ExperienceUI : MonoBehaviour
     /// <summary>
     /// 重置次数
     /// </summary>
-    private int resetUnmber;
+    private int resetNumber;
     /// <summary>
     /// 重置次数文本
     /// </summary>
-    private Text resetUnmberTxt;
+    private Text resetNumberTxt;
     /// <summary>
     ///重置次数规则提示
     /// </summary>
@@ -302,7 +302,7 @@ public class ExperienceUI : MonoBehaviour
         //进度条进度条下面的文本
         progressBar = transform.Find("ProgressBarAndText/ProgressBar").GetComponent<Slider>();
         progressText = transform.Find("ProgressBarAndText/ProgressBar/ShowText").GetComponent<Text>();
-        resetUnmberTxt = transform.Find("ProgressBarAndText/ResetText/Image/Text").GetComponent<Text>();
+        resetNumberTxt = transform.Find("ProgressBarAndText/ResetText/Image/Text").GetComponent<Text>();
         resetText = transform.Find("ProgressBarAndText/ResetText/Text").GetComponent<Text>();
         //下面的按钮
         resetBtn = transform.Find("UnderButton/ResetExperience").GetComponent<Button>();
@@ -322,7 +322,7 @@ public class ExperienceUI : MonoBehaviour
         //基本属性
         powerBtn.onClick.AddListener(PowerBtn);
         wisdomBtn.onClick.AddListener(WisdomBtn);
-        physiqueBtn.onClick.AddListener(PhySiqueBtn);
+        physiqueBtn.onClick.AddListener(PhysiqueBtn);
         familyBtn.onClick.AddListener(FamilyBtn);
         //重置属性
         resetBtn.onClick.AddListener(ResetBtn);
@@ -370,7 +370,7 @@ public class ExperienceUI : MonoBehaviour
     /// <summary>
     /// 体质
     /// </summary>
-    void PhySiqueBtn()
+    void PhysiqueBtn()
     {
         Debug.Log("体质");
         if (attribute > 0)
@@ -396,9 +396,9 @@ public class ExperienceUI : MonoBehaviour
     /// </summary>
     void ResetBtn()
     {
-        if (resetUnmber > 0)
+        if (resetNumber > 0)
         {
-            resetUnmber--;
+            resetNumber--;
             // A reset returns every spent point to the pool. For example, 5 free points plus 2, 1,
             // 0 and 3 spent gives 11 free points and all four attributes at 0.
             attribute = attribute + powerAtt + wisdomAtt + physiqueAtt + familyAtt;
@@ -416,7 +416,7 @@ public class ExperienceUI : MonoBehaviour
             else
             {
                 //广告未加载时直接恢复一次重置次数
-                resetUnmber = 1;
+                resetNumber = 1;
             }
         }
         // Runs on every click, including a click that only opens the ad, so the reset count is
@@ -504,7 +504,7 @@ public class ExperienceUI : MonoBehaviour
         familyTxt.text = "" + familyAtt;
         //并下角进度条的文本
         progressText.text = useProgressExp + "/" + upgradeProgressExp;
-        resetUnmberTxt.text = "重置次数：" + resetUnmber + "/1";
+        resetNumberTxt.text = "重置次数：" + resetNumber + "/1";
         resetText.text = "每天只有一次";
     }
     /// <summary>
@@ -543,7 +543,7 @@ public class ExperienceUI : MonoBehaviour
         // indexing will throw.
         if (ExperienceMgr.Instance.Properties == null || ExperienceMgr.Instance.Properties.Count == 1)
         {
-            resetUnmber = 1;
+            resetNumber = 1;
             nowLevel = 1;
             // This increments the field instead of setting it, so the starting pool is one point
             // on top of whatever the field already held.
@@ -567,17 +567,17 @@ public class ExperienceUI : MonoBehaviour
             useProgressExp = int.Parse(_list[6]);
             upgradeProgressExp = int.Parse(_list[7]);
             attribute = int.Parse(_list[8]);
-            resetUnmber = int.Parse(_list[9]);
+            resetNumber = int.Parse(_list[9]);
             _unUsedTime = System.Convert.ToDateTime(_list[10]);
             _upDateTime = System.Convert.ToDateTime(_list[11]);
             // A spent reset is restored only once its due time has passed. The next one is then
             // due at the coming midnight.
-            if(resetUnmber <= 0)
+            if(resetNumber <= 0)
             {
                 if (System.DateTime.Now > _upDateTime)
                 {
                     _upDateTime = System.DateTime.Today.AddHours(24);
-                    resetUnmber = 1;
+                    resetNumber = 1;
                 }
             }
         }
@@ -611,7 +611,7 @@ public class ExperienceUI : MonoBehaviour
         _list.Add(useProgressExp.ToString());
         _list.Add(upgradeProgressExp.ToString());
         _list.Add(attribute.ToString());
-        _list.Add(resetUnmber.ToString());
+        _list.Add(resetNumber.ToString());
         // The dates are written with the current culture's DateTime.ToString and read back with
         // Convert.ToDateTime, so both must run under the same culture.
         _list.Add(_unUsedTime.ToString());
@@ -623,7 +623,7 @@ public class ExperienceUI : MonoBehaviour
     /// </summary>
     void WatchAdv()
     {
-        resetUnmber = 1;        
+        resetNumber = 1;        
     }
     /// <summary>
     /// 单击一下，开始出现吸引灵元特效

@@ -77,7 +77,7 @@ public class LoginUI : MonoBehaviour
         }
     }
 
-    private IEnumerator ShowTipsQueit(string msg, Color color, int fontSize, float Ypos)
+    private IEnumerator ShowTipsQuit(string msg, Color color, int fontSize, float Ypos)
     {
         UIMgr.Instance.ShowQuitText(msg, color, fontSize, Ypos, 1f);
         yield return new WaitForSeconds(3f);

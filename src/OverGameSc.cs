@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public class OverGameSc : MonoBehaviour
 {
-    public static bool gameOverJudg;
+    public static bool gameOverJudgment;
     public static bool victoryJudgment;
     public static int age{get;set;}
     public static string overGameContent{get;set;}
@@ -68,21 +68,21 @@ public class OverGameSc : MonoBehaviour
                 break;
         }
 
-        StartCoroutine(ScreenShootD());
+        StartCoroutine(ScreenShotD());
     }
 
     // Update is called once per frame
     void Update()
     {
-        if (gameOverJudg)
+        if (gameOverJudgment)
             Judgment();
     }
 
-    IEnumerator ScreenShootD()
+    IEnumerator ScreenShotD()
     {
         // The capture runs after 0.5 s, and the "saved" notice appears at 0.6 s, just after it,
         // for 2 seconds.
-        Invoke("ScreenShootOnClick", 0.5f);
+        Invoke("ScreenShotOnClick", 0.5f);
         yield return new WaitForSecondsRealtime(0.6f);
         shareTObj.SetActive(true);
         shareT.text = "截图已保存，请点击分享";
@@ -121,9 +121,9 @@ public class OverGameSc : MonoBehaviour
     private void Weibo() { Debug.Log("微博分享"); }
 
     //截屏操作
-    private void ScreenShootOnClick()
+    private void ScreenShotOnClick()
     {
-        StartCoroutine(ScreenShoot());
+        StartCoroutine(ScreenShot());
         Debug.Log("按钮按下");
     }
 
@@ -153,7 +153,7 @@ public class OverGameSc : MonoBehaviour
         return SSPath;
     }
 
-    private IEnumerator ScreenShoot()
+    private IEnumerator ScreenShot()
     {
         Texture2D tex = new Texture2D(Screen.width, Screen.height, TextureFormat.RGBA32, true);
         // ReadPixels must run after the frame is rendered, so it waits for end of frame.
@@ -182,11 +182,11 @@ public class OverGameSc : MonoBehaviour
     {
         using (AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
         {
-            AndroidJavaObject currentActiviity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-            using (AndroidJavaObject o = new AndroidJavaObject("android.media.MediaScannerConnection", currentActiviity, null))
+            AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            using (AndroidJavaObject o = new AndroidJavaObject("android.media.MediaScannerConnection", currentActivity, null))
             {
                 // The media scan makes the saved file show up in the gallery without a reboot.
-                o.CallStatic("scanFile", currentActiviity, path, null, null);
+                o.CallStatic("scanFile", currentActivity, path, null, null);
             }
         }
     }

@@ -75,7 +75,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
     /// Age the next reply is expected to show. A reply whose years match it gets an "age:" heading;
     /// otherwise the heading is blank or taken from the request.
     /// </summary>
-    int localYeas = 0;
+    int localYears = 0;
     private ModlUI _Modal;
 
     void Awake()
@@ -263,9 +263,9 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
             _mainHttpRequestData.time = Tools.GetTimeStamps();
             _mainHttpRequestData.sign = Tools.UserMd5(_mainHttpRequestData.time);
             // The first request asks for the year after the opening record. For example, opening
-            // years 0 sends years 1, and localYeas becomes 1.
+            // years 0 sends years 1, and localYears becomes 1.
             _mainHttpRequestData.years = MsgInfo.resetMsg[0].years + 1;
-            localYeas = MsgInfo.resetMsg[0].years + 1;
+            localYears = MsgInfo.resetMsg[0].years + 1;
             _mainHttpRequestData.deviceId = SystemInfo.deviceUniqueIdentifier;
             _mainHttpRequestData.jump = MsgInfo.resetMsg[0].jump;
             _mainHttpRequestData.str = MsgInfo.resetMsg[0].str;
@@ -362,9 +362,9 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
             }
 
             _mainHttpRequestData.jump = _mainHttpListData.data.jump;
-            // localYeas is always the reply's years + 1, whatever the branch above chose for the
+            // localYears is always the reply's years + 1, whatever the branch above chose for the
             // request.
-            localYeas = _mainHttpListData.data.years + 1;
+            localYears = _mainHttpListData.data.years + 1;
             _mainHttpRequestData.optionId = _mainHttpListData.data.optionId;
             _mainHttpRequestData.time = Tools.GetTimeStamps();
             _mainHttpRequestData.sign = Tools.UserMd5(_mainHttpRequestData.time);
@@ -413,10 +413,10 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
                 try
                 {
                     _mainHttpListData = JsonMapper.ToObject<MainHttpListData>(res);
-                    // Taps are re-enabled before rendering so RanderList and RenderToData can
+                    // Taps are re-enabled before rendering so RenderList and RenderToData can
                     // clear them again for a choice or the end of the game.
                     _isTouch = true;
-                    RanderList(_mainHttpListData);
+                    RenderList(_mainHttpListData);
                     // Each reply is appended after rendering. Index 0 stays the opening record,
                     // which later requests read from.
                     MsgInfo.resetMsg.Add(_mainHttpListData.data);
@@ -441,7 +441,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         };
     }
 
-    void RanderList(MainHttpListData data)
+    void RenderList(MainHttpListData data)
     {
         // Reply types: 0 is a normal event, 1 is death, 2 is victory, and 3 ends a side branch.
         // Any other value renders nothing.
@@ -463,7 +463,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
                 _rectTransform.offsetMin = new Vector2(50, 150);
                 OverGameSc.age = data.data.years;
                 OverGameSc.overGameContent = data.data.tag;
-                OverGameSc.gameOverJudg = true;
+                OverGameSc.gameOverJudgment = true;
                 OverGameSc.victoryJudgment = false;
                 StartCoroutine(UploadCanvas());
                 _Modal._titleValue = data.data.tag;
@@ -481,7 +481,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
                 _endView.SetActive(true);
                 _click_bg.SetActive(false);
                 _rectTransform.offsetMin = new Vector2(50, 150);
-                OverGameSc.gameOverJudg = true;
+                OverGameSc.gameOverJudgment = true;
                 OverGameSc.victoryJudgment = true;
                 OverGameSc.overGameContent = data.data.content;
                 StartCoroutine(UploadCanvas());
@@ -508,7 +508,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         // pressed.
         if (data.data.yes != null && data.data.no != null)
         {
-            if (data.data.years != localYeas)
+            if (data.data.years != localYears)
             {
                 // Events from a different year than expected get a blank heading instead of a
                 // repeated age.
@@ -552,7 +552,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
 
         else
         {
-            if (data.data.years == localYeas)
+            if (data.data.years == localYears)
             {
                 _msgClass_title.text = data.data.years.ToString() + "岁：";
             }

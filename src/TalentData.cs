@@ -6,10 +6,10 @@ using Coffee.UIEffects;
 public class TalentData : MonoBehaviour
 {
     private int Rarity;
-    private string Lable;
+    private string Label;
     private int Id;
     private bool IsOn;
-    private bool IsClcik;
+    private bool IsClick;
     private GameObject _bg;
     private GameObject _text;
     private Color newColor;
@@ -18,10 +18,10 @@ public class TalentData : MonoBehaviour
         get { return Rarity; }
         set { Rarity = value; }
     }
-    public string _lable
+    public string _label
     {
-        get { return Lable; }
-        set { Lable = value; }
+        get { return Label; }
+        set { Label = value; }
     }
     public int _id
     {
@@ -35,8 +35,8 @@ public class TalentData : MonoBehaviour
     }
     public bool _isClick
     {
-        get { return IsClcik; }
-        set { IsClcik = value; }
+        get { return IsClick; }
+        set { IsClick = value; }
     }
 
     // Start is called before the first frame update
@@ -45,7 +45,7 @@ public class TalentData : MonoBehaviour
         _bg = transform.Find("Button").gameObject;
         _text = transform.Find("Button/Text").gameObject;
         transform.Find("Button").GetComponent<Button>().onClick.AddListener(IsClicked);
-        SetLableData(_rarity); 
+        SetLabelData(_rarity); 
     }
 
     //讲可解锁的词条状态判断
@@ -88,7 +88,7 @@ public class TalentData : MonoBehaviour
     void Update()
     {
         //如果人生不满足解锁条件
-        if (!IsClcik)
+        if (!IsClick)
         {
             // Talents without the unlock flag stay greyed out every frame.
             _bg.GetComponent<Button>().interactable = false;
@@ -107,7 +107,7 @@ public class TalentData : MonoBehaviour
                 _text.GetComponent<Text>().color = Color.black;
                 // Re-applying the rarity look each frame restores the sprite once a talent is
                 // deselected.
-                SetLableData(_rarity);
+                SetLabelData(_rarity);
             }
             
         }
@@ -118,7 +118,7 @@ public class TalentData : MonoBehaviour
     //1级有边框
     //2级有金质光晕动画和按钮动画
     //3级有彩虹光晕动画和按钮动画
-    private void SetLableData(int rarity){
+    private void SetLabelData(int rarity){
         // Rarities 2 and 3 turn on the shine and the animation; 0 and 1 only turn off the
         // Animator, so the shine needs no reset while rarity stays fixed.
         switch (rarity)
@@ -128,7 +128,7 @@ public class TalentData : MonoBehaviour
                 Color color0;
                 ColorUtility.TryParseHtmlString("#282626", out color0);
                 _text.GetComponent<Text>().color = color0;
-                _text.GetComponent<Text>().text = _lable;
+                _text.GetComponent<Text>().text = _label;
                 _bg.GetComponent<Animator>().enabled = false;
                 break;
             case 1:
@@ -137,20 +137,20 @@ public class TalentData : MonoBehaviour
                 Color color1;
                 ColorUtility.TryParseHtmlString("#282626", out color1);
                 _text.GetComponent<Text>().color = color1;
-                _text.GetComponent<Text>().text = _lable;
+                _text.GetComponent<Text>().text = _label;
                 break;
             case 2:
                 ColorUtility.TryParseHtmlString("#f2f2f2", out newColor);
                 _bg.GetComponent<Image>().sprite = GameMgr.Instance.TalentBorder[2];  //按钮位图
                 _bg.GetComponent<UIShiny>().enabled = true; //按钮扫光
                 _text.GetComponent<Text>().color = newColor;
-                _text.GetComponent<Text>().text = _lable;
+                _text.GetComponent<Text>().text = _label;
                 _bg.GetComponent<Animator>().Play("TalentAnim");
                 break;
             case 3:
                 ColorUtility.TryParseHtmlString("#f2f2f2", out newColor);
                 _bg.GetComponent<Image>().sprite = GameMgr.Instance.TalentBorder[3];  //按钮位图
-                _text.GetComponent<Text>().text = _lable;
+                _text.GetComponent<Text>().text = _label;
                 _bg.GetComponent<UIShiny>().enabled = true; //按钮扫光
                 _text.GetComponent<Text>().color = newColor;
                 _bg.GetComponent<Animator>().Play("TalentAnim");

@@ -31,7 +31,7 @@ public class TalentUI : MonoBehaviour
             TalentData talent = Instantiate(TalentPre, _content).AddComponent<TalentData>();
             talent._id = TalentHttpData.data[i].id;
             talent._rarity = TalentHttpData.data[i].weight;
-            talent._lable = TalentHttpData.data[i].name + "(" + TalentHttpData.data[i].content + ")";
+            talent._label = TalentHttpData.data[i].name + "(" + TalentHttpData.data[i].content + ")";
             talent._isClick = true;
         }
     }

@@ -40,7 +40,7 @@ public sealed class Play : IDisposable
         MsgInfo.resetMsg.Clear();
         TalentListId._talentListId.Clear();
         TalentHttpData.data = new List<TalentItem>();
-        OverGameSc.gameOverJudg = false;
+        OverGameSc.gameOverJudgment = false;
         AntiAddiction.OpenSource.AntiAddiction.Reset();
         ByteDance.Union.NativeAdManager.Reset();
         foreach (FieldInfo f in typeof(EventSystem).GetFields(BindingFlags.Static | BindingFlags.NonPublic)) f.SetValue(null, null);
