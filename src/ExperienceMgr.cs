@@ -15,7 +15,7 @@ public class ExperienceMgr : MonoBehaviour
 
     public List<string> Properties{get;private set;} //文件信息
 
-    public string temp{get;private set;}
+    public string Exp{get;private set;}
 
     public DateTime ConfigCreateTime{get;private set;}
 
@@ -30,7 +30,7 @@ public class ExperienceMgr : MonoBehaviour
         Debug.Log(ConfigPath);
 //获取文件内容
         ReadConfig();
-        temp = "0";
+        Exp = "0";
     }
     // Start is called before the first frame update
     void Start()
@@ -101,14 +101,14 @@ public class ExperienceMgr : MonoBehaviour
         // A list of one entry is what an empty file splits into, and ClearConfig leaves an empty
         // list, so null, an empty file and a cleared profile all mean no saved character yet.
         if (ExperienceMgr.Instance.Properties == null || ExperienceMgr.Instance.Properties.Count <= 1) {
-            temp = value; //将主角使用的形象id连接到temp上
+            Exp = value; //未建档时记下灵元数
             var list = new List<string> {
                 "0",                            //人物总寿命增加初始寿命（Properties[0]）
                 "0",                            //人物初始钱币（Properties[1]）
                 "0",                            //人物初始快乐值（Properties[2]）
                 "0",                            //人物额外经验（Properties[3]）
                 "1",                            //人物初始等级（Properties[4]）
-                temp,                           //人物形象（Properties[5]）
+                Exp,                            //人物形象（Properties[5]）
                 "0",                            //额外经验值 （Properties[6]）
                 GetAllExperience(1).ToString(), //当前经验值（Properties[7]）
                 "1",                            //宠物位置（Properties[8]）

@@ -553,8 +553,8 @@ public class ExperienceUI : MonoBehaviour
             int b = ExperienceMgr.Instance.GetAllExperience(nowLevel);
             upgradeProgressExp = b;
             _unUsedTime = System.DateTime.Now;
-            // A null temp gives 0 energy; any other value must be an integer string.
-            unExperience = ExperienceMgr.Instance.temp == null ? 0 : int.Parse(ExperienceMgr.Instance.temp);
+            // A null Exp gives 0 energy; any other value must be an integer string.
+            unExperience = ExperienceMgr.Instance.Exp == null ? 0 : int.Parse(ExperienceMgr.Instance.Exp);
         }
         else
         {            

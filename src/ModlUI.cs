@@ -276,18 +276,18 @@ public class ModlUI : MonoBehaviour
 
         //数字跳动
         StartCoroutine(JumpNumber(int.Parse(_contentValue), _newValue, 6));
-        int temp1 = 0;
-        // With no loaded property list, or one of a single entry, the stored temp value is the
+        int newExp = 0;
+        // With no loaded property list, or one of a single entry, the stored Exp value is the
         // base; otherwise index 5 of the list is used.
         if (ExperienceMgr.Instance.Properties == null || ExperienceMgr.Instance.Properties.Count == 1)
         {
-            temp1 = int.Parse(ExperienceMgr.Instance.temp) + _newValue;
+            newExp = int.Parse(ExperienceMgr.Instance.Exp) + _newValue;
         }
         else
         {
-            temp1 = int.Parse(ExperienceMgr.Instance.Properties[5]) + _newValue;
+            newExp = int.Parse(ExperienceMgr.Instance.Properties[5]) + _newValue;
         }
-        ExperienceMgr.Instance.SetExp(temp1.ToString());
+        ExperienceMgr.Instance.SetExp(newExp.ToString());
 
     }
 

@@ -129,13 +129,13 @@ public class MsgClassBtnCtrl : MonoBehaviour
 
     private void HttpPost()
     {
-        HttpDataLike temp = new HttpDataLike();
-        temp.id = _id;
-        temp.deviceId = SystemInfo.deviceUniqueIdentifier;
-        temp.liketype = _liketype;
-        temp.time = Tools.GetTimeStamps();
-        temp.sign = Tools.UserMd5(temp.time);
-        HttpRequest.Instance.HttpPost("https://game-service.example/app/like", temp, HttpCallback);
+        HttpDataLike httpData = new HttpDataLike();
+        httpData.id = _id;
+        httpData.deviceId = SystemInfo.deviceUniqueIdentifier;
+        httpData.liketype = _liketype;
+        httpData.time = Tools.GetTimeStamps();
+        httpData.sign = Tools.UserMd5(httpData.time);
+        HttpRequest.Instance.HttpPost("https://game-service.example/app/like", httpData, HttpCallback);
     }
 
     private void CallBackFunc()

@@ -38,7 +38,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
     Text _msgClass_btn_content;
     Text _msgClass_btn_yes_text;
     Text _msgClass_btn_no_text;
-    Text _str, _wit, _mag, _fam, _phy, _lick, _agi, _charm;
+    Text _str, _wit, _mag, _fam, _phy, _luck, _agi, _charm;
 
     /// <summary>
     /// Last stat values already animated. DataComparison diffs each server reply against these, so
@@ -104,7 +104,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         _mag = _titleClass.transform.Find("mag/Num").GetComponent<Text>();
         _fam = _titleClass.transform.Find("fam/Num").GetComponent<Text>();
         _phy = _titleClass.transform.Find("phy/Num").GetComponent<Text>();
-        _lick = _titleClass.transform.Find("lick/Num").GetComponent<Text>();
+        _luck = _titleClass.transform.Find("lick/Num").GetComponent<Text>();
         _agi = _titleClass.transform.Find("agi/Num").GetComponent<Text>();
         _charm = _titleClass.transform.Find("charm/Num").GetComponent<Text>();
 
@@ -589,7 +589,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         _mag.text = data.data.mag.ToString();
         _fam.text = data.data.fam.ToString();
         _phy.text = data.data.phy.ToString();
-        _lick.text = data.data.lick.ToString();
+        _luck.text = data.data.lick.ToString();
         _agi.text = data.data.agi.ToString();
         _charm.text = data.data.charm.ToString();
         StartCoroutine(UploadCanvas());
@@ -605,7 +605,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         _mag.text = MsgInfo.resetMsg[0].mag.ToString();
         _fam.text = MsgInfo.resetMsg[0].fam.ToString();
         _phy.text = MsgInfo.resetMsg[0].phy.ToString();
-        _lick.text = MsgInfo.resetMsg[0].lick.ToString();
+        _luck.text = MsgInfo.resetMsg[0].lick.ToString();
         _agi.text = MsgInfo.resetMsg[0].agi.ToString();
         _charm.text = MsgInfo.resetMsg[0].charm.ToString();
 
