@@ -218,7 +218,7 @@ public class AttributeUI : MonoBehaviour
                     var result = LitJson.JsonMapper.ToObject(str);
                     // Only the code field is read here; the full MainHttpListData mapping happens
                     // once the code is "1".
-                    if (((object)((LitJson.JsonData)result)["code"]).ToString() == "1")
+                    if (result["code"].ToString() == "1")
                     {
                         MainHttpListData returnData = LitJson.JsonMapper.ToObject<MainHttpListData>(str);
                         // The world index is set before the transition page is activated because
@@ -255,8 +255,7 @@ public class AttributeUI : MonoBehaviour
     /// </summary>
     void WorldIndex(int id)
     {
-        int i= id / 1000000;
-        GameMgr.Instance.WorldIndex = i;
+        GameMgr.Instance.WorldIndex = id / 1000000;
     }
     void RenderList()
     {

@@ -463,9 +463,8 @@ public class ExperienceUI : MonoBehaviour
             // example, 251 out of 250 starts the next level at 1.
             if (useProgressExp >= upgradeProgressExp)
             {
-                int tempOne = useProgressExp - upgradeProgressExp;
                 //更新等级方法
-                UpdateProgressExp(tempOne);
+                UpdateProgressExp(useProgressExp - upgradeProgressExp);
                 DepositNumber();
             }
         }
@@ -526,10 +525,8 @@ public class ExperienceUI : MonoBehaviour
         nowLevel++;
         //可用属性点加一
         attribute++;
-        //更新升级条上的数值
-        int a = ExperienceMgr.Instance.GetAllExperience(nowLevel);
-        //返回需要修仙点数的值
-        upgradeProgressExp = a;
+        //更新升级条上的数值，返回需要修仙点数的值
+        upgradeProgressExp = ExperienceMgr.Instance.GetAllExperience(nowLevel);
         //已经使用的修仙点数为b
         useProgressExp = b;
     }
@@ -550,8 +547,7 @@ public class ExperienceUI : MonoBehaviour
             attribute++;
             // The next daily reset becomes due at midnight tonight.
             _upDateTime = System.DateTime.Today.AddHours(24);
-            int b = ExperienceMgr.Instance.GetAllExperience(nowLevel);
-            upgradeProgressExp = b;
+            upgradeProgressExp = ExperienceMgr.Instance.GetAllExperience(nowLevel);
             _unUsedTime = System.DateTime.Now;
             // A null Exp gives 0 energy; any other value must be an integer string.
             unExperience = ExperienceMgr.Instance.Exp == null ? 0 : int.Parse(ExperienceMgr.Instance.Exp);
@@ -670,9 +666,9 @@ public class ExperienceUI : MonoBehaviour
     /// </summary>
     void PosLoad()
     {
-        startPos = ChangePosition(transform.Find("Title/UnusedExperience").transform.position);
+        startPos = ChangePosition(transform.Find("Title/UnusedExperience").position);
         curvePos = ChangePosition(transform.position);
-        endPos = ChangePosition(transform.Find("ProgressBarAndText/ProgressBar/ShowText").transform.position);
+        endPos = ChangePosition(transform.Find("ProgressBarAndText/ProgressBar/ShowText").position);
         staPos = InsStrPos(startPos);
     }
     /// <summary>
@@ -684,9 +680,8 @@ public class ExperienceUI : MonoBehaviour
     {
         // The icon starts at a random spot up to a sixth of the screen width to the right of the
         // energy label and up to a twentieth of the screen height below it.
-        Vector3 pos = new Vector3(Random.Range(startPos.x, startPos.x + Screen.width / 6), Random.Range(startPos.y-Screen.height/20, startPos.y),
+        return new Vector3(Random.Range(startPos.x, startPos.x + Screen.width / 6), Random.Range(startPos.y-Screen.height/20, startPos.y),
             startPos.z);
-        return pos;
     }
     /// <summary>
     /// 通过当前物体作为父物体，转换位置
@@ -697,8 +692,7 @@ public class ExperienceUI : MonoBehaviour
     {
         // All positions are converted into this panel's local space, because the spawned objects
         // are parented to this panel or below it.
-        Vector3 pos = transform.InverseTransformPoint(worldPosition);
-        return pos;
+        return transform.InverseTransformPoint(worldPosition);
     }
     void MovePoPo()
     {

@@ -157,16 +157,16 @@ public class LoginUI : MonoBehaviour
     /// </summary>
     private void RightStartFunc()
     {
-        _right_tween_scale = _right_start.transform.DOScale(new Vector3(1.01f, 1.01f, 1.01f), 0.7f).SetLoops(-1, LoopType.Yoyo);
-        _right_tween_move = _right_start.transform.DOLocalMoveX(79f, 15, false).SetLoops(-1, LoopType.Yoyo);
+        _right_tween_scale = _right_start.DOScale(new Vector3(1.01f, 1.01f, 1.01f), 0.7f).SetLoops(-1, LoopType.Yoyo);
+        _right_tween_move = _right_start.DOLocalMoveX(79f, 15, false).SetLoops(-1, LoopType.Yoyo);
     }
     /// <summary>
     /// 左按钮的大小变化旋转
     /// </summary>
     private void LeftStartFunc()
     {
-        _left_tween_scale = _left_start.transform.DOScale(new Vector3(1.01f, 1.01f, 1.01f), 0.7f).SetLoops(-1, LoopType.Yoyo);
-        _left_tween_move = _left_start.transform.DOLocalMoveX(-23f, 15, false).SetLoops(-1, LoopType.Yoyo);
+        _left_tween_scale = _left_start.DOScale(new Vector3(1.01f, 1.01f, 1.01f), 0.7f).SetLoops(-1, LoopType.Yoyo);
+        _left_tween_move = _left_start.DOLocalMoveX(-23f, 15, false).SetLoops(-1, LoopType.Yoyo);
     }
     /// <summary>
     /// 用户协议按钮事件

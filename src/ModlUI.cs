@@ -104,7 +104,7 @@ public class ModlUI : MonoBehaviour
         this.prop = Resources.Load<GameObject>("Prefabs/Prop/PropIcon");
         _leftBtn.GetComponent<Button>().onClick.AddListener(LeftBtnListener);
         _rightBtn.GetComponent<Button>().onClick.AddListener(RightBtnListener);
-        this.transform.gameObject.SetActive(false);
+        gameObject.SetActive(false);
         _bg.transform.localScale = new Vector3(0, 0, 0);
         ChangeOfWorld(GameMgr.Instance.WorldIndex);
     }
@@ -218,7 +218,7 @@ public class ModlUI : MonoBehaviour
 
     public void OpenModal()//执行动画
     {
-        this.transform.gameObject.SetActive(true);
+        gameObject.SetActive(true);
         _bg.transform.DOScale(new Vector3(1, 1, 1), 0.5f);
     }
 
@@ -227,7 +227,7 @@ public class ModlUI : MonoBehaviour
         // The root is deactivated only after the shrink finishes, which also triggers OnDisable.
         _bg.transform.DOScale(new Vector3(0, 0, 0), 0.5f).OnComplete(() =>
         {
-            this.transform.gameObject.SetActive(false);
+            gameObject.SetActive(false);
         });
     }
 
@@ -298,16 +298,16 @@ public class ModlUI : MonoBehaviour
         // the content text.
         if (this.oneOrThree)
         {
-            startPos = ChangePosition(transform.Find($"Bg/LeftBtn").transform.position);
+            startPos = ChangePosition(transform.Find("Bg/LeftBtn").position);
         }
         else
         {
-            startPos = ChangePosition(transform.Find($"Bg/RightBtn").transform.position);
+            startPos = ChangePosition(transform.Find("Bg/RightBtn").position);
         }
 
         curvePos = ChangePosition(transform.position);
 
-        endPos = ChangePosition(transform.Find($"Bg/Content").transform.position);
+        endPos = ChangePosition(transform.Find("Bg/Content").position);
     }
     /// <summary>
     /// 把世界坐标转换为本地坐标
@@ -319,8 +319,7 @@ public class ModlUI : MonoBehaviour
 
         // Positions are in this transform's local space because coins are parented here and placed
         // with localPosition.
-        Vector3 localPosition = transform.InverseTransformPoint(worldPosition);
-        return localPosition;
+        return transform.InverseTransformPoint(worldPosition);
 
     }
     #endregion
@@ -341,7 +340,7 @@ public class ModlUI : MonoBehaviour
         {
             // Grows the multiplier image only on the tripled path; it is otherwise left at its
             // prefab scale.
-            _mulImage.GetComponent<Image>().transform.DOScale(new Vector3(1, 1, 1), 0.5f);
+            _mulImage.transform.DOScale(new Vector3(1, 1, 1), 0.5f);
         }
 
         // Integer division: for 100 to 300 with jump 6, delta is 33 and the loop reaches 298, so

@@ -116,11 +116,11 @@ public class MsgClassBtnCtrl : MonoBehaviour
         // must be non-null.
         if (islike.Count > 0 && islike.Contains(SystemInfo.deviceUniqueIdentifier))
         {
-            _author.transform.Find($"Ctrl/Zan/Like").GetComponent<Toggle>().isOn = true;
+            _author.transform.Find("Ctrl/Zan/Like").GetComponent<Toggle>().isOn = true;
         }
         if (isdislike.Count > 0 && isdislike.Contains(SystemInfo.deviceUniqueIdentifier))
         {
-            _author.transform.Find($"Ctrl/Cai/DisLike").GetComponent<Toggle>().isOn = true;
+            _author.transform.Find("Ctrl/Cai/DisLike").GetComponent<Toggle>().isOn = true;
         }
     }
     #endregion

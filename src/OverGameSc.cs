@@ -53,18 +53,18 @@ public class OverGameSc : MonoBehaviour
         {
             case 1:
                 QRImage.GetComponent<Image>().sprite = QRs[0];
-                _qRtext.GetComponent<Image>().sprite = QRtext[1];
+                _qRtext.sprite = QRtext[1];
                 break;
             case 2:
                 QRImage.GetComponent<Image>().sprite = QRs[1];
-                _qRtext.GetComponent<Image>().sprite = QRtext[2];
+                _qRtext.sprite = QRtext[2];
                 Color color;
                 ColorUtility.TryParseHtmlString("#856236", out color);
-                overText.GetComponent<Text>().color = color;
+                overText.color = color;
                 break;
             case 3:
                 QRImage.GetComponent<Image>().sprite = QRs[2];
-                _qRtext.GetComponent<Image>().sprite = QRtext[0];
+                _qRtext.sprite = QRtext[0];
                 break;
         }
 

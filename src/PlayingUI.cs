@@ -115,8 +115,8 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
 
         // Holds the spawn anchor for flying icons. RenderToData later repoints it at the newest
         // message card, so icons rise from the latest entry.
-        strPos = transform.parent.transform.Find("StartPoint").transform;
-        curPos = transform.parent.transform.Find("CurvePoint").transform;
+        strPos = transform.parent.Find("StartPoint");
+        curPos = transform.parent.Find("CurvePoint");
     }
 
     void OnEnable()
@@ -710,8 +710,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
                 }
 
                 // The parsed talent data is not stored anywhere.
-                TalentHttpData talent = new TalentHttpData();
-                talent = JsonMapper.ToObject<TalentHttpData>(str);
+                TalentHttpData talent = JsonMapper.ToObject<TalentHttpData>(str);
                 return;
             }
 
@@ -799,7 +798,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
             // the order of the stats.
             int _valueC = dataComparison.data.str - _strD;
             _strD = dataComparison.data.str;
-            Vector3 _endPos = GetEndPos(transform.Find("Title/str/Num").transform.position);
+            Vector3 _endPos = GetEndPos(transform.Find("Title/str/Num").position);
             InsAni(_valueC, _endPos, 1);
         }
 
@@ -807,7 +806,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         {
             int _valueC = dataComparison.data.wit - _witD;
             _witD = dataComparison.data.wit;
-            Vector3 _endPos = GetEndPos(transform.Find("Title/wit/Num").transform.position);
+            Vector3 _endPos = GetEndPos(transform.Find("Title/wit/Num").position);
             InsAni(_valueC, _endPos, 2);
         }
 
@@ -815,7 +814,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         {
             int _valueC = dataComparison.data.mag - _magD;
             _magD = dataComparison.data.mag;
-            Vector3 _endPos = GetEndPos(transform.Find("Title/mag/Num").transform.position);
+            Vector3 _endPos = GetEndPos(transform.Find("Title/mag/Num").position);
             InsAni(_valueC, _endPos, 3);
         }
 
@@ -823,7 +822,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         {
             int _valueC = dataComparison.data.fam - _famD;
             _famD = dataComparison.data.fam;
-            Vector3 _endPos = GetEndPos(transform.Find("Title/fam/Num").transform.position);
+            Vector3 _endPos = GetEndPos(transform.Find("Title/fam/Num").position);
             InsAni(_valueC, _endPos, 4);
         }
 
@@ -831,7 +830,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         {
             int _valueC = dataComparison.data.phy - _phyD;
             _phyD = dataComparison.data.phy;
-            Vector3 _endPos = GetEndPos(transform.Find("Title/phy/Num").transform.position);
+            Vector3 _endPos = GetEndPos(transform.Find("Title/phy/Num").position);
             InsAni(_valueC, _endPos, 5);
         }
 
@@ -839,7 +838,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         {
             int _valueC = dataComparison.data.lick - _luckD;
             _luckD = dataComparison.data.lick;
-            Vector3 _endPos = GetEndPos(transform.Find("Title/lick/Num").transform.position);
+            Vector3 _endPos = GetEndPos(transform.Find("Title/lick/Num").position);
             InsAni(_valueC, _endPos, 6);
         }
 
@@ -847,7 +846,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         {
             int _valueC = dataComparison.data.agi - _agiD;
             _agiD = dataComparison.data.agi;
-            Vector3 _endPos = GetEndPos(transform.Find("Title/agi/Num").transform.position);
+            Vector3 _endPos = GetEndPos(transform.Find("Title/agi/Num").position);
             InsAni(_valueC, _endPos, 7);
         }
 
@@ -855,7 +854,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         {
             int _valueC = dataComparison.data.charm - _charmD;
             _charmD = dataComparison.data.charm;
-            Vector3 _endPos = GetEndPos(transform.Find("Title/charm/Num").transform.position);
+            Vector3 _endPos = GetEndPos(transform.Find("Title/charm/Num").position);
             InsAni(_valueC, _endPos, 8);
         }
     }
@@ -911,20 +910,17 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         // Picks a random x within ±¼ of the screen width around the newest card, in this screen's
         // local space. For example, on a 1080 px wide screen the offset is ±270. Mixing screen
         // pixels with local units assumes the canvas scale matches the screen.
-        Vector3 _p = new Vector3(UnityEngine.Random.Range(GetStrPos(strPos.position).x - Screen.width / 4, GetStrPos(strPos.position).x + Screen.width / 4), GetStrPos(strPos.position).y, GetStrPos(strPos.position).z);
-        return _p;
+        return new Vector3(UnityEngine.Random.Range(GetStrPos(strPos.position).x - Screen.width / 4, GetStrPos(strPos.position).x + Screen.width / 4), GetStrPos(strPos.position).y, GetStrPos(strPos.position).z);
     }
 
     public Vector3 GetStrPos(Vector3 worldStrPos)
     {
-        Vector3 _worldStrPo = transform.InverseTransformPoint(worldStrPos);
-        return _worldStrPo;
+        return transform.InverseTransformPoint(worldStrPos);
     }
 
     public Vector3 GetEndPos(Vector3 worldEndPos)
     {
-        Vector3 _worldEndPos = transform.InverseTransformPoint(worldEndPos);
-        return _worldEndPos;
+        return transform.InverseTransformPoint(worldEndPos);
     }
 
     void OffHuMan()

@@ -40,15 +40,13 @@ public class PropBezierObj : MonoBehaviour
     {
         Vector3 p0 = (1 - t) * startP + t * curveP;
         Vector3 p1 = (1 - t) * curveP + t * endP;
-        Vector3 p2 = (1 - t) * p0 + t * p1;
-        return p2;
+        return (1 - t) * p0 + t * p1;
     }
 
     private Vector3 InsCurPos(Vector3 curvePos)
     {
         // The control point lies up to 3/4 screen width left or right and up to 1/8 screen height
         // above the given point, so each flight bends differently.
-        Vector3 pos = new Vector3(Random.Range(curvePos.x - Screen.width * 3 / 4, curvePos.x + Screen.width * 3 / 4), Random.Range(curvePos.y, curvePos.y + Screen.height / 8), curvePos.z);
-        return pos;
+        return new Vector3(Random.Range(curvePos.x - Screen.width * 3 / 4, curvePos.x + Screen.width * 3 / 4), Random.Range(curvePos.y, curvePos.y + Screen.height / 8), curvePos.z);
     }
 }

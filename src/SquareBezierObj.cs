@@ -28,8 +28,7 @@ public class SquareBezierObj: MonoBehaviour
     {
         Vector3 p0 = (1 - t) * startP + t * curveP;
         Vector3 p1 = (1 - t) * curveP + t * endP;
-        Vector3 p2 = (1 - t) * p0 + t * p1;
-        return p2;
+        return (1 - t) * p0 + t * p1;
     }
 
     Vector3 InsCurPos()
@@ -50,7 +49,7 @@ public class SquareBezierObj: MonoBehaviour
         {
             startTime = 0;
             // Worlds other than 1 to 3 return null from Judge, and Instantiate then fails.
-            GameObject cell = Instantiate(Judge(world), transform.parent.transform);
+            GameObject cell = Instantiate(Judge(world), transform.parent);
             cell.transform.localPosition = endPos;
             // The arrival bubble effect lives for 0.8 s and the flying object is removed at the
             // same moment.
