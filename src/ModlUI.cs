@@ -360,7 +360,7 @@ public class ModlUI : MonoBehaviour
         yield return new WaitForSeconds(1f);
         // Stops a fresh enumerator, not this running one; the coroutine ends on its own after
         // CloseModal.
-        StopCoroutine(JumpNumber(start, end, 6));
+        StopCoroutine(JumpNumber(start, end, jump));
         CloseModal();
     }
     #endregion
