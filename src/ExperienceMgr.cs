@@ -100,7 +100,7 @@ public class ExperienceMgr : MonoBehaviour
     {
         // A list of one entry is what an empty file splits into, and ClearConfig leaves an empty
         // list, so null, an empty file and a cleared profile all mean no saved character yet.
-        if (ExperienceMgr.Instance.Properties == null || ExperienceMgr.Instance.Properties.Count <= 1) {
+        if (Properties == null || Properties.Count <= 1) {
             Exp = value; //未建档时记下灵元数
             var list = new List<string> {
                 "0",                            //人物总寿命增加初始寿命（Properties[0]）
@@ -121,7 +121,7 @@ public class ExperienceMgr : MonoBehaviour
         }
         //不为空时，修改也只修改人物形象
         else{
-            ExperienceMgr.Instance.Properties[5] = value.ToString();
+            Properties[5] = value.ToString();
             WriteConfig(Properties);
         }
     }
