@@ -859,7 +859,7 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
         }
     }
 
-    void InsAni(int dataC, Vector3 p, int c)
+    void InsAni(int dataC, Vector3 endPos, int iconIndex)
     {
         GameObject _objAni;
         SquareBezierObj _Bezier;
@@ -872,11 +872,12 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
                 _objAni.transform.position = _strPos;
                 _Bezier = _objAni.GetComponent<SquareBezierObj>();
                 _Bezier.startPos = _strPos;
-                _Bezier.endPos = p;
+                _Bezier.endPos = endPos;
                 _Bezier.cuPos = curPos.localPosition;
                 _Bezier.world = 1;
-                // iconFly is indexed by c - 1, so c must be 1 to 8 for the eight-slot array.
-                _objAni.GetComponent<SpriteRenderer>().sprite = iconFly[c - 1];
+                // iconFly is indexed by iconIndex - 1, so iconIndex must be 1 to 8 for the eight-slot
+                // array.
+                _objAni.GetComponent<SpriteRenderer>().sprite = iconFly[iconIndex - 1];
                 break;
             case 2:
                 _objAni = Instantiate(Resources.Load("Prefabs/Worlds/Icon/XiuxianIcon") as GameObject, transform);
@@ -884,10 +885,10 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
                 _objAni.transform.position = _strPos;
                 _Bezier = _objAni.GetComponent<SquareBezierObj>();
                 _Bezier.startPos = _strPos;
-                _Bezier.endPos = p;
+                _Bezier.endPos = endPos;
                 _Bezier.cuPos = curPos.localPosition;
                 _Bezier.world = 2;
-                _objAni.GetComponent<SpriteRenderer>().sprite = iconFly[c - 1];
+                _objAni.GetComponent<SpriteRenderer>().sprite = iconFly[iconIndex - 1];
                 break;
             case 3:
                 _objAni = Instantiate(Resources.Load("Prefabs/Worlds/Icon/CityIcon") as GameObject, transform);
@@ -895,10 +896,10 @@ public class PlayingUI : MonoBehaviour, IPointerClickHandler
                 _objAni.transform.position = _strPos;
                 _Bezier = _objAni.GetComponent<SquareBezierObj>();
                 _Bezier.startPos = _strPos;
-                _Bezier.endPos = p;
+                _Bezier.endPos = endPos;
                 _Bezier.cuPos = curPos.localPosition;
                 _Bezier.world = 3;
-                _objAni.GetComponent<SpriteRenderer>().sprite = iconFly[c - 1];
+                _objAni.GetComponent<SpriteRenderer>().sprite = iconFly[iconIndex - 1];
                 break;
             default:
                 break;
